@@ -22,6 +22,8 @@ public class Download_Manager : MonoBehaviour
     mMenu _mMenu;
     string[] Version;
     public string[] URL;
+    public string URLServeur = "https://elveza.example/Projects/";
+    public string URLCatalogue = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/";
     public string[] JeuxDispo;
     Sprite[] Img;
     Sprite[] _ScreenShot;    
@@ -113,7 +115,7 @@ public class Download_Manager : MonoBehaviour
 
     public IEnumerator GetGamesList()
     {
-        string URL = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/Jeux/Index/" + GetOSType().Replace(" ","%20");
+        string URL = URLCatalogue + "Jeux/Index/" + GetOSType().Replace(" ","%20");
         WWW www = new WWW(URL);
         yield return www;
         string[] GamesName = www.text.Split(new string[] { "\n" }, System.StringSplitOptions.None);
@@ -147,7 +149,7 @@ public class Download_Manager : MonoBehaviour
             CG.DM = gameObject.GetComponent<Download_Manager>();
             CG.transform.GetChild(0).GetComponent<Text>().text = JeuxDispo[i];
 
-            string _URL = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/Asset/Image/Icon/" + NameWithout(JeuxDispo[i]).Replace(" ", "%20") + ".png";
+            string _URL = URLCatalogue + "Asset/Image/Icon/" + NameWithout(JeuxDispo[i]).Replace(" ", "%20") + ".png";
             string destPath2 = destPath + NameWithout(JeuxDispo[i]) + ".png";
             Texture2D logo = new Texture2D(4, 4, TextureFormat.ARGB32, false);
             WWW _www = new WWW(_URL);
@@ -233,7 +235,7 @@ public class Download_Manager : MonoBehaviour
         CharLogC.Frame = 1;
         CharLogC.Frame = 0;
 
-        string URL = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/Jeux/" + NameWithout(LangueAPI.LangGet()) + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
+        string URL = URLCatalogue + "Jeux/" + NameWithout(LangueAPI.LangGet()) + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
 
         WWW _www = new WWW(URL);
         yield return _www;
@@ -272,7 +274,7 @@ public class Download_Manager : MonoBehaviour
             }
 
             ActualCommentPage = 0;
-            string _URL2 = "https://elveza.example/Projects/App/elveZa%20Launcher/commentary/?game=" + GetOSType() + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20") + "&min=0&max=3";
+            string _URL2 = URLServeur + "App/elveZa%20Launcher/commentary/?game=" + GetOSType() + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20") + "&min=0&max=3";
             WebClient client = new WebClient();
             string DownLoadedText = client.DownloadString(_URL2);
             string[] lines2 = DownLoadedText.Split(new string[] { "<br>" }, System.StringSplitOptions.None);
@@ -312,7 +314,7 @@ public class Download_Manager : MonoBehaviour
     public IEnumerator LinkRecup()
     {
         version.options = new List<Dropdown.OptionData>();
-        string URL = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/Download/" + GetOSType().Replace(" ", "%20") + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
+        string URL = URLCatalogue + "Download/" + GetOSType().Replace(" ", "%20") + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
         WWW _www = new WWW(URL);
         yield return _www;
         string lines = _www.text;
@@ -518,7 +520,7 @@ public class Download_Manager : MonoBehaviour
         CharCom.Frame = 0;
         if (page == -1 | page == 1) ActualCommentPage += page;
         else ActualCommentPage = page;
-        string _URL2 = "https://elveza.example/Projects/App/elveZa%20Launcher/commentary/?game=" + GetOSType() + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20") + "&min=" + ActualCommentPage * 3 + "&max=" + ((ActualCommentPage * 3) + 3);
+        string _URL2 = URLServeur + "App/elveZa%20Launcher/commentary/?game=" + GetOSType() + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20") + "&min=" + ActualCommentPage * 3 + "&max=" + ((ActualCommentPage * 3) + 3);
         WebClient client = new WebClient();
         string DownLoadedText = client.DownloadString(_URL2);
         string[] lines2 = DownLoadedText.Split(new string[] { "<br>" }, System.StringSplitOptions.None);
@@ -610,7 +612,7 @@ public class Download_Manager : MonoBehaviour
             string JeuNameAndOS = GetOSType() + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
             Account CA = GetComponent<Account>();
             string Date = DateTime.Today.ToString("dd/MM/yyyy");
-            string _URL = "https://elveza.example/Projects/App/elveZa%20Launcher/commentary/add.php?game=" + JeuNameAndOS + "&id=" + Uri.EscapeDataString(CA.UserName) + "&mdp=" + Uri.EscapeDataString(CA.MdP) + "&date=" + Date + "&name=" + Uri.EscapeDataString(CA.UserName) + "&object=" + Uri.EscapeDataString(_Object) + "&content=" + Uri.EscapeDataString(_Content);
+            string _URL = URLServeur + "App/elveZa%20Launcher/commentary/add.php?game=" + JeuNameAndOS + "&id=" + Uri.EscapeDataString(CA.UserName) + "&mdp=" + Uri.EscapeDataString(CA.MdP) + "&date=" + Date + "&name=" + Uri.EscapeDataString(CA.UserName) + "&object=" + Uri.EscapeDataString(_Object) + "&content=" + Uri.EscapeDataString(_Content);
             WebClient client = new WebClient();
             client.DownloadString(_URL);
 
@@ -622,7 +624,7 @@ public class Download_Manager : MonoBehaviour
 
     public void ChangLog_Recup()
     {
-        string URL = "https://elveza.example/Projects/Games/" + JeuxDispo[GameNumber].Replace(" ", "%20") + "/history/?p=" + GetOSType().Replace(" ", "%20");
+        string URL = URLServeur + "Games/" + JeuxDispo[GameNumber].Replace(" ", "%20") + "/history/?p=" + GetOSType().Replace(" ", "%20");
         WebClient client = new WebClient();
         client.Encoding = UTF8Encoding.UTF8;
         string DownLoadedText = client.DownloadString(URL).Replace("<style>ul{margin: 0;} b{font-size: 25px;}</style>\r\n", "");
