@@ -41,8 +41,7 @@ public class Account : MonoBehaviour {
     SeConnect = Panel.transform.GetChild(0).gameObject;
     MailInput = SeConnect.transform.GetChild(0).gameObject.GetComponent<InputField>();
     MdpInput = SeConnect.transform.GetChild(1).gameObject.GetComponent<InputField>();
-    if(SceneManager.GetActiveScene().name == "Mobile")
-      SaveMdP = SeConnect.transform.GetChild(2).gameObject.GetComponent<Toggle>();
+    SaveMdP = SeConnect.transform.GetChild(2).gameObject.GetComponent<Toggle>();
 
     Chargement = Panel.transform.GetChild(1).gameObject;
     GIF = Chargement.transform.GetChild(0).gameObject.GetComponent<GIFsPlayer>();

@@ -31,6 +31,11 @@ public class IfPlateform : MonoBehaviour
 
     public void Invoke()
     {
-      Android.Invoke();
+      if (Application.platform == RuntimePlatform.Android)
+        Android.Invoke();
+      else if (Application.platform == RuntimePlatform.IPhonePlayer)
+        iOS.Invoke();
+      else
+        PC.Invoke();
     }
 }
