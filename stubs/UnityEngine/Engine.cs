@@ -174,7 +174,7 @@ namespace UnityEngine
                 string p = path + go.name;
                 foreach (Component c in go.components)
                 {
-                    if (c is Text) output.WriteLine(p + ": " + ((Text)c).text.Replace("\n", " / "));
+                    if (c is Text) output.WriteLine(p + ": " + ("" + ((Text)c).text).Replace("\n", " / "));
                     if (c is InputField) output.WriteLine(p + " [" + ((InputField)c).text + "]");
                     if (c is Toggle) output.WriteLine(p + (((Toggle)c).isOn ? " [x]" : " [ ]"));
                     if (c is Dropdown) output.WriteLine(p + " <" + string.Join("|", ((Dropdown)c).options.ConvertAll(o => o.text)) + "> " + ((Dropdown)c).value);
