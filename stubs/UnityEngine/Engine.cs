@@ -109,7 +109,8 @@ namespace UnityEngine
             while (Time < end || routines.Exists(r => r.e.Current is WWW && Waiting(r.e.Current)));
         }
 
-        static GameObject Find(string path)
+        // The object at that path of names from a root, shown or not.
+        public static GameObject Find(string path)
         {
             IEnumerable<Transform> level = SceneManagement.SceneManager.roots;
             Transform found = null;
