@@ -44,25 +44,23 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal class Routine { public MonoBehaviour owner; public IEnumerator e; }
-        internal static readonly List<Routine> routines = new List<Routine>();
+        internal static readonly List<IEnumerator> routines = new List<IEnumerator>();
         static readonly Stopwatch clock = Stopwatch.StartNew();
 
         // The engine's clock, in seconds.
         public static float Time { get { return (float)clock.Elapsed.TotalSeconds; } }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator e)
+        internal static Coroutine Start(IEnumerator e)
         {
-            var r = new Routine { owner = owner, e = e };
-            if (Step(r)) routines.Add(r);
+            if (Step(e)) routines.Add(e);
             return new Coroutine();
         }
 
-        internal static void Stop(IEnumerator e) { routines.RemoveAll(r => r.e == e); }
+        internal static void Stop(IEnumerator e) { routines.Remove(e); }
 
-        static bool Step(Routine r)
+        static bool Step(IEnumerator e)
         {
-            try { return r.e.MoveNext(); }
+            try { return e.MoveNext(); }
             catch (Exception ex) { Debug.LogError(ex); return false; }
         }
 
@@ -97,8 +95,8 @@ namespace UnityEngine
                 if (!b.started) { b.started = true; Call(b, "Start"); }
             foreach (MonoBehaviour b in Active())
                 if (b.started) Call(b, "Update");
-            foreach (Routine r in routines.ToArray())
-                if (routines.Contains(r) && !Waiting(r.e.Current) && !Step(r)) routines.Remove(r);
+            foreach (IEnumerator e in routines.ToArray())
+                if (routines.Contains(e) && !Waiting(e.Current) && !Step(e)) routines.Remove(e);
         }
 
         // Frames in real time for that long, and on until no coroutine waits on a download.
@@ -106,7 +104,7 @@ namespace UnityEngine
         {
             float end = Time + seconds;
             do { Frame(); Thread.Sleep(5); }
-            while (Time < end || routines.Exists(r => r.e.Current is WWW && Waiting(r.e.Current)));
+            while (Time < end || routines.Exists(e => e.Current is WWW && Waiting(e.Current)));
         }
 
         // The object at that path of names from a root, shown or not.

@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         public string name;
 
-        internal virtual Object Copy() { return (Object)MemberwiseClone(); }
-
         // Copies the whole tree with its components; references and listeners inside it point at the copy.
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
@@ -38,7 +36,7 @@ namespace UnityEngine
             foreach (Component c in go.components)
                 if (!(c is Transform))
                 {
-                    Component cc = (Component)c.Copy();
+                    Component cc = (Component)c.MemberwiseClone();
                     copy.components.Add(cc);
                     map[c] = cc;
                 }
@@ -138,7 +136,7 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.Start(this, routine); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.Start(routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.Stop(routine); }
         public static void print(object message) { Debug.Log(message); }
     }
