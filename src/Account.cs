@@ -84,12 +84,13 @@ public class Account : MonoBehaviour {
     Chargement.SetActive(true);
     GIF.Frame = 1;
     GIF.Frame = 0;
-    string Connexionstring = URL + "connect.php?mdp=" + System.Uri.EscapeDataString(MdP) + "&id=" + System.Uri.EscapeDataString(Mail) + "&hash=" + hashed.ToString().ToLower();
-    System.Net.WebClient InfoURL = new System.Net.WebClient();
-    string s = InfoURL.DownloadString(Connexionstring);
-    yield return null;
+    string Connexionstring = URL + "connect.php?id=" + System.Uri.EscapeDataString(Mail) + "&hash=" + hashed.ToString().ToLower();
+    WWWForm Formulaire = new WWWForm();
+    Formulaire.AddField("mdp", MdP);
     WWW www = null;
-    www = new WWW (Connexionstring);
+    www = new WWW (Connexionstring, Formulaire);
+    yield return www;
+    string s = www.text;
     if (s.Contains ("Connection succesful !")) {
       CompteWrite (hashed);
 
@@ -249,7 +250,7 @@ public class Account : MonoBehaviour {
 
       if (valideName & valideBirthday & valideuser)
       {
-        string inscriptionUrl = URL + "create.php?mail=" + System.Uri.EscapeDataString(Mail) + "&username=" + System.Uri.EscapeDataString(UserName) + "&mdp=" + System.Uri.EscapeDataString(MdP) + "&name=" + System.Uri.EscapeDataString(Name) + "&birth=" + System.Uri.EscapeDataString(Birthday);
+        string inscriptionUrl = URL + "create.php?mail=" + System.Uri.EscapeDataString(Mail) + "&username=" + System.Uri.EscapeDataString(UserName) + "&name=" + System.Uri.EscapeDataString(Name) + "&birth=" + System.Uri.EscapeDataString(Birthday);
         inscriptionUrl = inscriptionUrl.Replace(" ", "%20");
         StartCoroutine(Inscription(inscriptionUrl));
       } else if (valideName & valideuser) {
@@ -282,10 +283,11 @@ public class Account : MonoBehaviour {
       Chargement.SetActive(true);
       GIF.Frame = 1;
       GIF.Frame = 0;
-      System.Net.WebClient InfoURL = new System.Net.WebClient();
-      string s;
-      s = InfoURL.DownloadString(Url);
-      yield return null;
+      WWWForm Formulaire = new WWWForm();
+      Formulaire.AddField("mdp", MdP);
+      WWW www = new WWW(Url, Formulaire);
+      yield return www;
+      string s = www.text;
       Chargement.SetActive(false);
       if (s.Contains("Registration succesful !"))
       {

@@ -612,9 +612,9 @@ public class Download_Manager : MonoBehaviour
             string JeuNameAndOS = GetOSType() + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
             Account CA = GetComponent<Account>();
             string Date = DateTime.Today.ToString("dd/MM/yyyy");
-            string _URL = URLServeur + "App/elveZa%20Launcher/commentary/add.php?game=" + JeuNameAndOS + "&id=" + Uri.EscapeDataString(CA.UserName) + "&mdp=" + Uri.EscapeDataString(CA.MdP) + "&date=" + Date + "&name=" + Uri.EscapeDataString(CA.UserName) + "&object=" + Uri.EscapeDataString(_Object) + "&content=" + Uri.EscapeDataString(_Content);
+            string _URL = URLServeur + "App/elveZa%20Launcher/commentary/add.php?game=" + JeuNameAndOS + "&id=" + Uri.EscapeDataString(CA.UserName) + "&date=" + Date + "&name=" + Uri.EscapeDataString(CA.UserName) + "&object=" + Uri.EscapeDataString(_Object) + "&content=" + Uri.EscapeDataString(_Content);
             WebClient client = new WebClient();
-            client.DownloadString(_URL);
+            client.UploadValues(_URL, new System.Collections.Specialized.NameValueCollection { { "mdp", CA.MdP } });
 
             ShowMoreComment(0);
             OpenWriteCommentMenu(false);

@@ -19,6 +19,11 @@ public class AccountTests : SceneTest
         Do("click Compte/Connecte/Deconnexion", "type Compte/SeConnecter/Mail " + Mail, "type Compte/SeConnecter/MotDePasse faux", "click Compte/SeConnecter/Connexion");
         Assert.Equal("Adresse mail ou mot de passe incorrect", Text("Compte/SeConnecter/Erreur/Message"));
         Assert.False(Clickable("Menu/Liste"));
+
+        // No server there: the error is shown and the loading panel goes.
+        Launcher<Account>().URL = "http://localhost:1/";
+        Do("click Compte/SeConnecter/Connexion");
+        Assert.True(Shown("Compte/SeConnecter/Erreur") && !Shown("Compte/Chargement"));
     }
 
     [Fact]
@@ -50,7 +55,7 @@ public class AccountTests : SceneTest
         Do("click Compte/SeConnecter/Inscription", "type Compte/SInscrire/Nom Jean Dupont", "type Compte/SInscrire/NomUtilisateur " + user,
             "type Compte/SInscrire/Anniversaire 01/02/2000", "click Compte/SInscrire/Valider");
         Assert.True(Shown("Compte/Connecte"));
-        Assert.StartsWith("Connection succesful !", new System.Net.WebClient().DownloadString(Server + "connect.php?id=" + user + "@exemple.fr&mdp=secret&hash=false"));
+        Assert.StartsWith("Connection succesful !", Post("connect.php?id=" + user + "@exemple.fr&hash=false"));
     }
 
     [Theory]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -47,7 +46,7 @@ public class GameTests : SceneTest
         Start();
         SignIn();
         for (int i = 0; i < 4; i++)
-            new WebClient().DownloadString(Server + "commentary/add.php?game=Linux/Cafe%20Noir&id=" + UserName + "&mdp=secret&date=01/12/2026&name=" + UserName + "&object=O" + i + "&content=C" + i);
+            Post("commentary/add.php?game=Linux/Cafe%20Noir&id=" + UserName + "&date=01/12/2026&name=" + UserName + "&object=O" + i + "&content=C" + i);
         OpenGame(1);
         Assert.Equal("C3", Text("Contenu/Fiche/Commentaires/Liste/Com0/Contenu"));
         Assert.True(!Clickable("Contenu/Fiche/Commentaires/Liste/Precedent") && Clickable("Contenu/Fiche/Commentaires/Liste/Suivant"));

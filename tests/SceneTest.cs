@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -45,10 +47,16 @@ public abstract class SceneTest : IDisposable
     {
         UserName = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
         Mail = UserName + "@exemple.fr";
-        new WebClient().DownloadString(Server + "create.php?mail=" + Mail + "&username=" + UserName + "&mdp=secret&name=Jean%20Dupont&birth=01/02/2000");
+        Post("create.php?mail=" + Mail + "&username=" + UserName + "&name=Jean%20Dupont&birth=01/02/2000");
         Do("type Compte/SeConnecter/Mail " + Mail, "type Compte/SeConnecter/MotDePasse secret");
         if (remember) Do("toggle Compte/SeConnecter/SeSouvenir");
         Do("click Compte/SeConnecter/Connexion");
+    }
+
+    // A request to the server with the password in its form.
+    protected static string Post(string route)
+    {
+        return Encoding.UTF8.GetString(new WebClient().UploadValues(Server + route, new NameValueCollection { { "mdp", "secret" } }));
     }
 
     protected static void OpenGame(int n, string list = "click Menu/Liste")

@@ -1,6 +1,7 @@
 // Stand-in for the launcher's web server (accounts, comments, change logs, kept in memory) and for
 // its catalogue (the files under Catalogue/). A route is matched by the end of the path, so any base
-// address works; the catalogue's links, written {serveur}, point back at this server.
+// address works; the catalogue's links, written {serveur}, point back at this server. A password comes
+// in a posted form, the other fields in the address.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,19 +52,27 @@ public static class Serveur
     {
         string[] url = c.Request.RawUrl.Split(new[] { '?' }, 2);
         string chemin = Uri.UnescapeDataString(url[0]);
-        var q = new Dictionary<string, string>();
-        if (url.Length > 1)
-            foreach (string paire in url[1].Split('&'))
-            {
-                string[] kv = paire.Split(new[] { '=' }, 2);
-                q[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
-            }
+        var q = Champs(url.Length > 1 ? url[1] : "");
+        var f = Champs(new StreamReader(c.Request.InputStream).ReadToEnd().Replace('+', ' '));
         byte[] corps;
-        lock (Comptes) corps = Route(chemin, k => q.ContainsKey(k) ? q[k] : "", adresse);
+        lock (Comptes) corps = Route(chemin, k => q.ContainsKey(k) ? q[k] : "", k => f.ContainsKey(k) ? f[k] : "", adresse);
         if (corps == null) { c.Response.StatusCode = 404; corps = new byte[0]; }
         c.Response.ContentLength64 = corps.Length;
         c.Response.OutputStream.Write(corps, 0, corps.Length);
         c.Response.Close();
+    }
+
+    // The fields of a query or of a posted form: name=value pairs joined by &.
+    static Dictionary<string, string> Champs(string texte)
+    {
+        var champs = new Dictionary<string, string>();
+        if (texte != "")
+            foreach (string paire in texte.Split('&'))
+            {
+                string[] kv = paire.Split(new[] { '=' }, 2);
+                champs[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
+            }
+        return champs;
     }
 
     // hash: mdp is the password's hash (true), the password (false), or either (null).
@@ -72,12 +81,13 @@ public static class Serveur
         return Comptes.FirstOrDefault(a => qui(a) && (hash != false && a.Hash == mdp || hash != true && a.Hash == Hash(mdp)));
     }
 
-    static byte[] Route(string chemin, Func<string, string> q, string adresse)
+    // q: the fields of the address; f: those of the posted form, where the passwords travel.
+    static byte[] Route(string chemin, Func<string, string> q, Func<string, string> f, string adresse)
     {
         string texte = null;
         if (chemin.EndsWith("/connect.php"))
         {
-            Compte a = Trouver(x => x.Mail == q("id"), q("mdp"), q("hash") == "true");
+            Compte a = Trouver(x => x.Mail == q("id"), f("mdp"), q("hash") == "true");
             texte = a == null ? "Adresse mail ou mot de passe incorrect"
                 : "Connection succesful !<br><br>" + a.Nom + "<br>" + a.Utilisateur + "<br>" + a.Naissance + "<br><b>Jeux :</b><dd>" + string.Join("<dd>", a.Jeux);
         }
@@ -87,13 +97,13 @@ public static class Serveur
                 texte = "Cette adresse mail est déjà utilisée";
             else
             {
-                Comptes.Add(new Compte { Mail = q("mail"), Hash = Hash(q("mdp")), Nom = q("name"), Utilisateur = q("username"), Naissance = q("birth") });
+                Comptes.Add(new Compte { Mail = q("mail"), Hash = Hash(f("mdp")), Nom = q("name"), Utilisateur = q("username"), Naissance = q("birth") });
                 texte = "Registration succesful !";
             }
         }
         else if (chemin.EndsWith("/commentary/add.php"))
         {
-            Compte a = Trouver(x => x.Utilisateur == q("id"), q("mdp"), null);
+            Compte a = Trouver(x => x.Utilisateur == q("id"), f("mdp"), null);
             if (a == null) texte = "Identifiant ou mot de passe incorrect";
             else
             {

@@ -2,6 +2,7 @@
 // mixer and the Android device. Nothing is drawn or played.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Net;
 using System.Text;
@@ -88,18 +89,27 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { end = Engine.Time + seconds; }
     }
 
-    // Fetches the URL in the background; a coroutine that yields it goes on once it is done.
+    // Fields posted as a form.
+    public class WWWForm
+    {
+        internal readonly NameValueCollection fields = new NameValueCollection();
+        public void AddField(string fieldName, string value) { fields.Add(fieldName, value); }
+    }
+
+    // Fetches the URL in the background, or posts the form to it; a coroutine that yields it goes on once it is done.
     public class WWW
     {
         byte[] data = new byte[0];
         string err;
         volatile bool done;
 
-        public WWW(string url)
+        public WWW(string url) : this(url, null) { }
+
+        public WWW(string url, WWWForm form)
         {
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                try { data = new WebClient().DownloadData(url); }
+                try { data = form == null ? new WebClient().DownloadData(url) : new WebClient().UploadValues(url, form.fields); }
                 catch (Exception e) { err = e.Message; }
                 done = true;
             });
