@@ -39,6 +39,7 @@ public class Download_Manager : MonoBehaviour
     string[] ChangLog_Version;
     string[] ChangLog_WhatIsNew;
     int ChangLog_ActualVersion;
+    IEnumerator Fiche, Liens;
 
     [DllImport("user32.dll")]
     static extern void OpenFileDialog();
@@ -250,6 +251,8 @@ public class Download_Manager : MonoBehaviour
             string destPath = "";
             destPath = Application.persistentDataPath + "/Asset/Image/ScreenShot/";
             int Length = lines.Length - 2;
+            if (lines[lines.Length - 1] == "") Length--;
+            Length = Math.Min(Length, ScreenS.Length);
             _ScreenShot = new Sprite[Length];
             _ScreenShotName = new string[Length];
 
@@ -394,15 +397,18 @@ public class Download_Manager : MonoBehaviour
 
                 Contenu.transform.GetChild(2).transform.GetChild(2).GetChild(0).gameObject.SetActive(false);
 
-                StopCoroutine(FicheRecup());
+                if (Fiche != null) StopCoroutine(Fiche);
+                if (Liens != null) StopCoroutine(Liens);
                 _ScreenShot = new Sprite[0];
                 for (int i = 0; i < 3; i++) Contenu.transform.GetChild(2).transform.GetChild(1).GetChild(0).GetChild(i).gameObject.SetActive(false);
 
                 GameNumber = NewName;
                 icon.sprite = Img[GameNumber];
                 titre.text = JeuxDispo[GameNumber];
-                StartCoroutine(FicheRecup());
-                StartCoroutine(LinkRecup());
+                Fiche = FicheRecup();
+                Liens = LinkRecup();
+                StartCoroutine(Fiche);
+                StartCoroutine(Liens);
             }
 
             Account CA = GetComponent<Account>();
@@ -549,7 +555,7 @@ public class Download_Manager : MonoBehaviour
         }
 
         COM.GetChild(4).gameObject.GetComponent<Button>().interactable = (3 < (ActualCommentPage*3) + 3);
-        COM.GetChild(5).gameObject.GetComponent<Button>().interactable = int.Parse(lines2[lines2.Length - 1]) - 1 > (ActualCommentPage * 3) + 3;
+        COM.GetChild(5).gameObject.GetComponent<Button>().interactable = int.Parse(lines2[lines2.Length - 1]) > (ActualCommentPage * 3) + 3;
     }
 
     public void OpenWriteCommentMenu(bool open)
@@ -632,7 +638,7 @@ public class Download_Manager : MonoBehaviour
         string[] lines2 = DownLoadedText.Split(new string[] { "</ul><BR />" }, StringSplitOptions.None);
         string[] lines = new string[DownLoadedText.Split(new string[] { "\n" }, StringSplitOptions.None).Length];
         ChangLog_Version = new string[lines.Length - 1];
-        ChangLog_WhatIsNew = new string[Version.Length];
+        ChangLog_WhatIsNew = new string[lines2.Length - 1];
         for (int i = 0; i < lines2.Length-1; i++)
         {
             lines = lines2[i].Split(new string[] { "\n" }, StringSplitOptions.None);
@@ -652,7 +658,7 @@ public class Download_Manager : MonoBehaviour
         v.text = ChangLog_Version[ChangLog_ActualVersion];
         w.text = ChangLog_WhatIsNew[ChangLog_ActualVersion];
         m.GetChild(2).GetComponent<Button>().interactable = ChangLog_ActualVersion > 0;
-        m.GetChild(3).GetComponent<Button>().interactable = ChangLog_ActualVersion < Version.Length-1;
+        m.GetChild(3).GetComponent<Button>().interactable = ChangLog_ActualVersion < ChangLog_WhatIsNew.Length-1;
         GIFsPlayer CharLogC = Contenu.transform.GetChild(2).transform.GetChild(2).GetChild(1).gameObject.GetComponent<GIFsPlayer>();
         CharLogC.gameObject.SetActive(false);
         Contenu.transform.GetChild(2).transform.GetChild(2).GetChild(0).gameObject.SetActive(true);
@@ -666,6 +672,6 @@ public class Download_Manager : MonoBehaviour
         a.text = ChangLog_Version[ChangLog_ActualVersion];
         b.text = ChangLog_WhatIsNew[ChangLog_ActualVersion];
         go.GetChild(2).GetComponent<Button>().interactable = ChangLog_ActualVersion > 0;
-        go.GetChild(3).GetComponent<Button>().interactable = ChangLog_ActualVersion < Version.Length-1;
+        go.GetChild(3).GetComponent<Button>().interactable = ChangLog_ActualVersion < ChangLog_WhatIsNew.Length-1;
     }
 }

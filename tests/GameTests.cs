@@ -24,6 +24,14 @@ public class GameTests : SceneTest
     {
         Start();
         SignIn();
+        // Bulle picked while Café Noir still loads: only Bulle's sheet (no screenshot, then an empty line) is loaded, whole.
+        Do("click Menu/Liste");
+        foreach (string jeu in new[] { "Jeu 1", "Jeu 0" }) Engine.Find("Contenu/Liste/Jeux/" + jeu).GetComponent<Button>().onClick.Invoke();
+        Engine.Run(0.3f);
+        Assert.Equal(new[] { "1.0", "1.1" }, Engine.Find(Fiche + "Version").GetComponent<Dropdown>().options.Select(o => o.text));
+        Assert.True(Shown(Fiche + "Captures/Capture0/Chargement"));
+        Assert.False(Shown("Contenu/Fiche/Commentaires/Liste/Chargement"));
+
         OpenGame(1);
         Assert.Equal(3, Engine.Find("Menu").GetComponent<Menu>().NMenu);
         Assert.Equal("Café Noir", Text(Fiche + "Titre"));
@@ -78,6 +86,10 @@ public class GameTests : SceneTest
         Do("click Contenu/Fiche/Historique/Suivant", "click Contenu/Fiche/Historique/Suivant");
         Assert.Equal("1.0", Text("Contenu/Fiche/Historique/Version/Numero"));
         Assert.True(Clickable("Contenu/Fiche/Historique/Precedent") && !Clickable("Contenu/Fiche/Historique/Suivant"));
+
+        OpenGame(0);
+        Do("click Contenu/Fiche/Historique/Suivant", "click Contenu/Fiche/Historique/Suivant");
+        Assert.Equal("0.9", Text("Contenu/Fiche/Historique/Version/Numero"));
     }
 
     [Fact]

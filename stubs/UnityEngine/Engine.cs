@@ -99,12 +99,12 @@ namespace UnityEngine
                 if (routines.Contains(e) && !Waiting(e.Current) && !Step(e)) routines.Remove(e);
         }
 
-        // Frames in real time for that long, and on until no coroutine waits on a download.
+        // Frames in real time for that long, and on until no coroutine waits on a download or has yet to take it.
         public static void Run(float seconds)
         {
             float end = Time + seconds;
             do { Frame(); Thread.Sleep(5); }
-            while (Time < end || routines.Exists(e => e.Current is WWW && Waiting(e.Current)));
+            while (Time < end || routines.Exists(e => e.Current is WWW));
         }
 
         // The object at that path of names from a root, shown or not.
