@@ -87,8 +87,7 @@ public class Account : MonoBehaviour {
     string Connexionstring = URL + "connect.php?id=" + System.Uri.EscapeDataString(Mail) + "&hash=" + hashed.ToString().ToLower();
     WWWForm Formulaire = new WWWForm();
     Formulaire.AddField("mdp", MdP);
-    WWW www = null;
-    www = new WWW (Connexionstring, Formulaire);
+    WWW www = new WWW (Connexionstring, Formulaire);
     yield return www;
     string s = www.text;
     if (s.Contains ("Connection succesful !")) {
@@ -185,8 +184,7 @@ public class Account : MonoBehaviour {
   }
 
   public void StartConnection () {
-    string mail = null, mdp = null;
-    StartCoroutine(Connection (mail, mdp));
+    StartCoroutine(Connection ());
   }
 
   public void StartInscription (int Etape) {
