@@ -127,8 +127,7 @@ public class Download_Manager : MonoBehaviour
         }
         else JeuxDispo = GamesName;
         Img = new Sprite[JeuxDispo.Length];
-        string destPath = "";
-        destPath = Application.persistentDataPath + "/Asset/Image/Icon/";
+        string destPath = Application.persistentDataPath + "/Asset/Image/Icon/";
         if (!Directory.Exists(destPath)) Directory.CreateDirectory(destPath);
 
         Quaternion _Vquaternion = new Quaternion(0, 0, 0, 0);
@@ -245,11 +244,10 @@ public class Download_Manager : MonoBehaviour
         {
             string[] lines = Text.Split(new string[] { "\n" }, System.StringSplitOptions.None);
 
-            prix.text = "" + lines[0];
+            prix.text = lines[0];
             desciption.text = LangueAPI.FormatString(lines[1]);
 
-            string destPath = "";
-            destPath = Application.persistentDataPath + "/Asset/Image/ScreenShot/";
+            string destPath = Application.persistentDataPath + "/Asset/Image/ScreenShot/";
             int Length = lines.Length - 2;
             if (lines[lines.Length - 1] == "") Length--;
             Length = Math.Min(Length, ScreenS.Length);
@@ -347,8 +345,7 @@ public class Download_Manager : MonoBehaviour
     public void StartDownload(Text input)
     {
         string Nom = input.text;
-        string destPath = "";
-        destPath = Application.persistentDataPath + "/Download/" + NameWithout(JeuxDispo[GameNumber]) + "/";
+        string destPath = Application.persistentDataPath + "/Download/" + NameWithout(JeuxDispo[GameNumber]) + "/";
         if (!Directory.Exists(destPath)) Directory.CreateDirectory(destPath);
         destPath = destPath + NameWithout(JeuxDispo[GameNumber]) + " v" + Version[version.value] + ".apk";
         if (SceneManager.GetActiveScene().name == "Mobile") _mMenu.OpenNewContenu(3);
@@ -413,11 +410,11 @@ public class Download_Manager : MonoBehaviour
 
             Account CA = GetComponent<Account>();
             bool game = false;
-            for (int i = 0; i < GetComponent<Account>().Games.Length; i++)
+            for (int i = 0; i < CA.Games.Length; i++)
             {
                 if (CA.Games[i] == JeuxDispo[GameNumber] | CA.Games[i] == NameWithout(JeuxDispo[GameNumber])) game = true;
             }
-            if (game == true)
+            if (game)
             {
                 play.SetActive(true);
                 download.SetActive(true);
@@ -441,9 +438,7 @@ public class Download_Manager : MonoBehaviour
 
     public void Parcourir(Text output)
     {
-        string[] RepName = { };
-       
-        RepName = StandaloneFileBrowser.OpenFolderPanel("Open Folder", "", false);
+        string[] RepName = StandaloneFileBrowser.OpenFolderPanel("Open Folder", "", false);
         if (RepName.Length != 0) output.text = RepName[0] + "\\" + Version[version.value];
     }
 
@@ -636,12 +631,11 @@ public class Download_Manager : MonoBehaviour
         string DownLoadedText = client.DownloadString(URL).Replace("<style>ul{margin: 0;} b{font-size: 25px;}</style>\r\n", "");
 
         string[] lines2 = DownLoadedText.Split(new string[] { "</ul><BR />" }, StringSplitOptions.None);
-        string[] lines = new string[DownLoadedText.Split(new string[] { "\n" }, StringSplitOptions.None).Length];
-        ChangLog_Version = new string[lines.Length - 1];
+        ChangLog_Version = new string[DownLoadedText.Split(new string[] { "\n" }, StringSplitOptions.None).Length - 1];
         ChangLog_WhatIsNew = new string[lines2.Length - 1];
         for (int i = 0; i < lines2.Length-1; i++)
         {
-            lines = lines2[i].Split(new string[] { "\n" }, StringSplitOptions.None);
+            string[] lines = lines2[i].Split(new string[] { "\n" }, StringSplitOptions.None);
 
             ChangLog_Version[i] = lines[0].Replace("<b>", "").Replace("</b><BR/><ul>", "");
             for (int j = 1; j < lines.Length; j++)
