@@ -29,7 +29,7 @@ public class Download_Manager : MonoBehaviour
     Sprite[] _ScreenShot;    
     string[] _ScreenShotName;
     GameObject dropdown; Image icon; Text titre, prix;
-    Dropdown version; Text desciption;
+    Dropdown version; Text description;
     GameObject play, acheter, download;
     Sprite DefaultShot;
     maj Checker;
@@ -55,7 +55,7 @@ public class Download_Manager : MonoBehaviour
         version = Panel.transform.GetChild(4).gameObject.GetComponent<Dropdown>();
         dropdown = Panel.transform.GetChild(4).gameObject;
         download = Panel.transform.GetChild(5).gameObject;
-        desciption = Panel.transform.GetChild(6).transform.GetChild(0).GetComponent<Text>();
+        description = Panel.transform.GetChild(6).transform.GetChild(0).GetComponent<Text>();
         play = Panel.transform.GetChild(8).gameObject;
         Checker = GetComponent<maj>();
         ScreenS[0] = Panel.transform.GetChild(7).transform.GetChild(0).gameObject.GetComponent<Image>();
@@ -224,7 +224,7 @@ public class Download_Manager : MonoBehaviour
         Char[1].gameObject.SetActive(true);
         Char[1].Frame = 1;
         Char[1].Frame = 0;
-        desciption.text = "";
+        description.text = "";
 
         GIFsPlayer CharCom = Contenu.transform.GetChild(2).transform.GetChild(1).GetChild(0).GetChild(3).gameObject.GetComponent<GIFsPlayer>();
         CharCom.gameObject.SetActive(true);
@@ -245,7 +245,7 @@ public class Download_Manager : MonoBehaviour
             string[] lines = Text.Split(new string[] { "\n" }, System.StringSplitOptions.None);
 
             prix.text = lines[0];
-            desciption.text = LangueAPI.FormatString(lines[1]);
+            description.text = LangueAPI.FormatString(lines[1]);
 
             string destPath = Application.persistentDataPath + "/Asset/Image/ScreenShot/";
             int Length = lines.Length - 2;
@@ -378,19 +378,19 @@ public class Download_Manager : MonoBehaviour
         if (intent != null) intent.Dispose();
     }
 
-    public void ChangGame(int NewName)
+    public void ChangGame(int NewGameNumber)
     {
         if (isGettingGamesListFinished)
         {
-            if (NewName != GameNumber)
+            if (NewGameNumber != GameNumber)
             {
-                Transform P1 = Contenu.transform.GetChild(2).transform.GetChild(1).GetChild(0);
-                P1.GetChild(4).gameObject.GetComponent<Button>().interactable = false;
-                P1.GetChild(5).gameObject.GetComponent<Button>().interactable = false;
+                Transform COM = Contenu.transform.GetChild(2).transform.GetChild(1).GetChild(0);
+                COM.GetChild(4).gameObject.GetComponent<Button>().interactable = false;
+                COM.GetChild(5).gameObject.GetComponent<Button>().interactable = false;
 
-                Transform P2 = Contenu.transform.GetChild(2).transform.GetChild(2);
-                P2.GetChild(2).GetComponent<Button>().interactable = false;
-                P2.GetChild(3).GetComponent<Button>().interactable = false;
+                Transform ChangLog = Contenu.transform.GetChild(2).transform.GetChild(2);
+                ChangLog.GetChild(2).GetComponent<Button>().interactable = false;
+                ChangLog.GetChild(3).GetComponent<Button>().interactable = false;
 
                 Contenu.transform.GetChild(2).transform.GetChild(2).GetChild(0).gameObject.SetActive(false);
 
@@ -399,7 +399,7 @@ public class Download_Manager : MonoBehaviour
                 _ScreenShot = new Sprite[0];
                 for (int i = 0; i < 3; i++) Contenu.transform.GetChild(2).transform.GetChild(1).GetChild(0).GetChild(i).gameObject.SetActive(false);
 
-                GameNumber = NewName;
+                GameNumber = NewGameNumber;
                 icon.sprite = Img[GameNumber];
                 titre.text = JeuxDispo[GameNumber];
                 Fiche = FicheRecup();
@@ -645,14 +645,14 @@ public class Download_Manager : MonoBehaviour
             }
         }
 
-        Transform m = Contenu.transform.GetChild(2).transform.GetChild(2);
-        Text v = m.GetChild(0).GetChild(0).GetComponent<Text>();
-        Text w = m.GetChild(0).GetChild(2).GetComponent<Text>();
+        Transform ChangLog = Contenu.transform.GetChild(2).transform.GetChild(2);
+        Text VersionText = ChangLog.GetChild(0).GetChild(0).GetComponent<Text>();
+        Text WhatIsNewText = ChangLog.GetChild(0).GetChild(2).GetComponent<Text>();
         ChangLog_ActualVersion = 0;
-        v.text = ChangLog_Version[ChangLog_ActualVersion];
-        w.text = ChangLog_WhatIsNew[ChangLog_ActualVersion];
-        m.GetChild(2).GetComponent<Button>().interactable = ChangLog_ActualVersion > 0;
-        m.GetChild(3).GetComponent<Button>().interactable = ChangLog_ActualVersion < ChangLog_WhatIsNew.Length-1;
+        VersionText.text = ChangLog_Version[ChangLog_ActualVersion];
+        WhatIsNewText.text = ChangLog_WhatIsNew[ChangLog_ActualVersion];
+        ChangLog.GetChild(2).GetComponent<Button>().interactable = ChangLog_ActualVersion > 0;
+        ChangLog.GetChild(3).GetComponent<Button>().interactable = ChangLog_ActualVersion < ChangLog_WhatIsNew.Length-1;
         GIFsPlayer CharLogC = Contenu.transform.GetChild(2).transform.GetChild(2).GetChild(1).gameObject.GetComponent<GIFsPlayer>();
         CharLogC.gameObject.SetActive(false);
         Contenu.transform.GetChild(2).transform.GetChild(2).GetChild(0).gameObject.SetActive(true);
@@ -660,12 +660,12 @@ public class Download_Manager : MonoBehaviour
     public void ChangLog_ChangVersion(int i)
     {
         ChangLog_ActualVersion += i;
-        Transform go = Contenu.transform.GetChild(2).transform.GetChild(2);
-        Text a = go.GetChild(0).GetChild(0).GetComponent<Text>();
-        Text b = go.GetChild(0).GetChild(2).GetComponent<Text>();
-        a.text = ChangLog_Version[ChangLog_ActualVersion];
-        b.text = ChangLog_WhatIsNew[ChangLog_ActualVersion];
-        go.GetChild(2).GetComponent<Button>().interactable = ChangLog_ActualVersion > 0;
-        go.GetChild(3).GetComponent<Button>().interactable = ChangLog_ActualVersion < ChangLog_WhatIsNew.Length-1;
+        Transform ChangLog = Contenu.transform.GetChild(2).transform.GetChild(2);
+        Text VersionText = ChangLog.GetChild(0).GetChild(0).GetComponent<Text>();
+        Text WhatIsNewText = ChangLog.GetChild(0).GetChild(2).GetComponent<Text>();
+        VersionText.text = ChangLog_Version[ChangLog_ActualVersion];
+        WhatIsNewText.text = ChangLog_WhatIsNew[ChangLog_ActualVersion];
+        ChangLog.GetChild(2).GetComponent<Button>().interactable = ChangLog_ActualVersion > 0;
+        ChangLog.GetChild(3).GetComponent<Button>().interactable = ChangLog_ActualVersion < ChangLog_WhatIsNew.Length-1;
     }
 }
